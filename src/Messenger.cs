@@ -1,6 +1,124 @@
 using System;
 using System.Collections.Generic;
 
+	public delegate void Callback();
+	public delegate void Callback<T>(T arg1);
+	public delegate void Callback<T, U>(T arg1, U arg2);
+	public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
+
+	/// <summary>
+	/// DONT_REQUIRE_LISTENER ignores a broadcast that no one has ever listened to; REQUIRE_LISTENER
+	/// throws for it.
+	/// </summary>
+	public enum MessengerMode {
+		DONT_REQUIRE_LISTENER,
+		REQUIRE_LISTENER,
+	}
+
+	/// <summary>
+	/// The one event table every arity shares, and the checks each front end runs around it.
+	/// </summary>
+	public static class MessengerInternal {
+		static public readonly Dictionary<string, Delegate> eventTable = new Dictionary<string, Delegate>();
+		static public readonly MessengerMode DEFAULT_MODE = MessengerMode.DONT_REQUIRE_LISTENER;
+
+		/// <summary>
+		/// Creates the event's entry, and refuses a handler whose signature differs from the one
+		/// the event already holds.
+		/// </summary>
+		static public void OnListenerAdding(string eventType, Delegate listenerBeingAdded) {
+			if (!eventTable.ContainsKey(eventType)) {
+				eventTable.Add(eventType, null);
+			}
+
+			Delegate d = eventTable[eventType];
+			if (d != null && d.GetType() != listenerBeingAdded.GetType()) {
+				throw new ListenerException(string.Format("Attempting to add listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being added has type {2}", eventType, d.GetType().Name, listenerBeingAdded.GetType().Name));
+			}
+		}
+
+		static public void OnListenerRemoving(string eventType, Delegate listenerBeingRemoved) {
+			if (eventTable.ContainsKey(eventType)) {
+				Delegate d = eventTable[eventType];
+
+				if (d == null) {
+					throw new ListenerException(string.Format("Attempting to remove listener for type {0} but current listener is null.", eventType));
+				} else if (d.GetType() != listenerBeingRemoved.GetType()) {
+					throw new ListenerException(string.Format("Attempting to remove listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being removed has type {2}", eventType, d.GetType().Name, listenerBeingRemoved.GetType().Name));
+				}
+			} else {
+				throw new ListenerException(string.Format("Attempting to remove listener for type {0} but Messenger doesn't know about this event type.", eventType));
+			}
+		}
+
+		/// <summary>
+		/// Clears away the null entry that removing the last handler leaves.
+		/// </summary>
+		static public void OnListenerRemoved(string eventType) {
+			if (eventTable[eventType] == null) {
+				eventTable.Remove(eventType);
+			}
+		}
+
+		static public void OnBroadcasting(string eventType, MessengerMode mode) {
+			if (mode == MessengerMode.REQUIRE_LISTENER && !eventTable.ContainsKey(eventType)) {
+				throw new BroadcastException(string.Format("Broadcasting message {0} but no listener found.", eventType));
+			}
+		}
+
+		static public BroadcastException CreateBroadcastSignatureException(string eventType) {
+			return new BroadcastException(string.Format("Broadcasting message {0} but listeners have a different signature than the broadcaster.", eventType));
+		}
+
+		public class BroadcastException : Exception {
+			public BroadcastException(string msg)
+				: base(msg) {
+			}
+		}
+
+		public class ListenerException : Exception {
+			public ListenerException(string msg)
+				: base(msg) {
+			}
+		}
+	}
+
+	/// <summary>
+	/// Front end for events without arguments, over the same table.
+	/// </summary>
+	public static class Messenger {
+		private static Dictionary<string, Delegate> eventTable = MessengerInternal.eventTable;
+
+		public static void AddListener(string eventType, Callback handler) {
+			MessengerInternal.OnListenerAdding(eventType, handler);
+			eventTable[eventType] = (Callback)eventTable[eventType] + handler;
+		}
+
+		public static void RemoveListener(string eventType, Callback handler) {
+			MessengerInternal.OnListenerRemoving(eventType, handler);
+			eventTable[eventType] = (Callback)eventTable[eventType] - handler;
+			MessengerInternal.OnListenerRemoved(eventType);
+		}
+
+		public static void Broadcast(string eventType) {
+			Broadcast(eventType, MessengerInternal.DEFAULT_MODE);
+		}
+
+		public static void Broadcast(string eventType, MessengerMode mode) {
+			MessengerInternal.OnBroadcasting(eventType, mode);
+			Delegate d;
+			if (eventTable.TryGetValue(eventType, out d)) {
+				Callback callback = d as Callback;
+
+				if (callback != null) {
+					callback();
+				} else {
+					throw MessengerInternal.CreateBroadcastSignatureException(eventType);
+				}
+			}
+		}
+	}
+
 
 
 	/// <summary>
