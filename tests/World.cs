@@ -1,0 +1,68 @@
+// Test helper: each test gets a fresh stand-in world, its own persistent data folder, an empty
+// messenger and reset outside services; the game's scenes come from the example's builders.
+using System;
+using System.IO;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.Advertisements;
+
+public abstract class World : IDisposable
+{
+	protected readonly string persistent;
+
+	protected World()
+	{
+		persistent = Path.Combine(Path.GetTempPath(), "puzzle-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(persistent);
+		Engine.echo = false;
+		Clear();
+		Scenes.SetDataPaths(persistent);
+	}
+
+	static void Clear()
+	{
+		Engine.Reset();
+		MessengerInternal.eventTable.Clear();
+		Advertisement.ResetStandIn();
+		SteamUserStats.ClearStandIn();
+		Social.reports.Clear();
+		GameManager.levelFailed = false;
+	}
+
+	public void Dispose()
+	{
+		Clear();
+		Directory.Delete(persistent, true);
+	}
+
+	/// <summary>The saved preferences as a new instance reads them from disk.</summary>
+	protected static PHreferences Prefs()
+	{
+		PHreferences prefs = ScriptableObject.CreateInstance<PHreferences>();
+		prefs.LoadPHreferences();
+		return prefs;
+	}
+
+	/// <summary>Presses the mouse on world point from, drags to world point to over a few frames, and releases.</summary>
+	protected static void Swipe(Vector3 from, Vector3 to)
+	{
+		Camera camera = Camera.main;
+		Input.mousePosition = camera.WorldToScreenPoint(from);
+		Input.SetMouseButton(0, true);
+		Engine.Step();
+		Input.mousePosition = camera.WorldToScreenPoint(to);
+		Engine.Run(0.1f);
+		Input.SetMouseButton(0, false);
+		Engine.Step();
+	}
+
+	/// <summary>A mouse click at a world point.</summary>
+	protected static void Click(Vector3 at)
+	{
+		Input.mousePosition = Camera.main.WorldToScreenPoint(at);
+		Input.SetMouseButton(0, true);
+		Engine.Step();
+		Input.SetMouseButton(0, false);
+		Engine.Step();
+	}
+}
