@@ -43,6 +43,20 @@ public abstract class World : IDisposable
 		return prefs;
 	}
 
+	/// <summary>
+	/// Writes a level file in the shape LevelEditor saves, in a StreamingAssets folder of the test's
+	/// own; tiles are (prefab name, x, y).
+	/// </summary>
+	protected void WriteLevel(string name, int time, params (string tile, float x, float y)[] tiles)
+	{
+		string streaming = Path.Combine(persistent, "StreamingAssets");
+		Directory.CreateDirectory(Path.Combine(streaming, "Levels"));
+		Engine.SetDataPaths(persistent, streaming, persistent);
+		var level = new LevelEditor.SaveLevelTiles { LevelName = name, LevelAuthor = "", LevelTime = time.ToString(), tilesList = new System.Collections.Generic.List<LevelEditor.Tile>() };
+		foreach (var t in tiles) level.tilesList.Add(new LevelEditor.Tile { tileName = t.tile, posX = t.x, posY = t.y });
+		File.WriteAllText(Path.Combine(streaming, "Levels", name + ".json"), Newtonsoft.Json.JsonConvert.SerializeObject(level));
+	}
+
 	/// <summary>Presses the mouse on world point from, drags to world point to over a few frames, and releases.</summary>
 	protected static void Swipe(Vector3 from, Vector3 to)
 	{
