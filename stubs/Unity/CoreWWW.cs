@@ -16,7 +16,9 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return fetch == null || fetch.IsCompleted; } }
+		// A frame that asks waits up to ten seconds for the answer, so frames run without real time
+		// passing still see the request finish.
+		public bool isDone { get { return fetch == null || fetch.Wait(TimeSpan.FromSeconds(10)); } }
 		public byte[] bytes { get { return data; } }
 		public string text { get { return Encoding.UTF8.GetString(data); } }
 
