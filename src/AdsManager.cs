@@ -45,6 +45,7 @@ public class AdsManager : MonoBehaviour {
 		if (Advertisement.IsReady())
         {
             Advertisement.Show();
+            StartCoroutine(WaitForAd());
         }
     }
 
@@ -60,6 +61,7 @@ public class AdsManager : MonoBehaviour {
 				resultCallback = HandleShowRewardedResult
 			};
             Advertisement.Show("rewardedVideo", options);
+            StartCoroutine(WaitForAd());
         }else{
 			
 			Messenger.Broadcast("after watch ad");
