@@ -120,7 +120,7 @@ namespace UnityEngine
 			if (echo) Console.WriteLine(line);
 		}
 
-		/// <summary>Destroys every object and clears time, input, scenes and prefabs.</summary>
+		/// <summary>Destroys every object and clears time, input, the screen, GUI draws, scenes and prefabs.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray()) if (go.transform.parentTransform == null) DestroyNow(go);
@@ -130,8 +130,8 @@ namespace UnityEngine
 			Time.time = 0; Time.timeScale = 1; Time.deltaTime = 0; Time.frameCount = 0;
 			Application.loadedLevelName = ""; Application.platform = RuntimePlatform.LinuxPlayer;
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			Screen.fullScreen = false;
-			Input.Reset();
+			Screen.fullScreen = false; Screen.width = 1280; Screen.height = 800;
+			Input.Reset(); GUI.Reset();
 		}
 
 		public static void SetDataPaths(string persistent, string streamingAssets, string data)

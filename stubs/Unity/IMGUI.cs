@@ -77,6 +77,13 @@ namespace UnityEngine
 			Record("Label", position, text, null);
 		}
 
+		internal static void Reset()
+		{
+			drawn.Clear();
+			recordedFrame = -1;
+			matrix = Matrix4x4.TRS(new Vector3(0, 0, 0), Quaternion.identity, new Vector3(1, 1, 1));
+		}
+
 		internal static void Record(string kind, Rect rect, string text, Texture texture)
 		{
 			if (recordedFrame != Time.frameCount)
