@@ -102,6 +102,7 @@ public class LevelEditor : MonoBehaviour
     public GameObject levelListObject;
     public string[] levelNamesArray;
     public GameObject activeElement;
+    private bool dragging;
     public List<string> levelsNames;
     public int levelNo;
 
@@ -154,7 +155,27 @@ public class LevelEditor : MonoBehaviour
     {
         if(LevelEditorMode == true)
         {
-
+            // A press picks the tagged object under the pointer and marks it; holding the button
+            // drags it with the pointer at its own depth.
+            if (shootRay && Input.GetMouseButtonDown(0))
+            {
+                RaycastHit hit;
+                dragging = Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit) && (hit.collider.tag == "static" || hit.collider.tag == "dynamic" || hit.collider.tag == "helper");
+                if (dragging)
+                {
+                    activeElement = hit.collider.gameObject;
+                    if (GameObject.FindGameObjectWithTag("marker"))
+                    {
+                        Destroy(GameObject.FindGameObjectWithTag("marker"));
+                    }
+                    GameObject marker = Instantiate(Resources.Load("elemselector"), activeElement.transform.position, Quaternion.identity) as GameObject;
+                    marker.transform.SetParent(activeElement.transform);
+                }
+            }
+            else if (shootRay && dragging && Input.GetMouseButton(0))
+            {
+                activeElement.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, activeElement.transform.position.z - Camera.main.transform.position.z));
+            }
         }
     }
 
@@ -201,8 +222,8 @@ public class LevelEditor : MonoBehaviour
         string platformLevelPath = GetPlatformLevelPath();
         DirectoryInfo levelDirectoryInfo = new DirectoryInfo(platformLevelPath);
         FileInfo[] Files = levelDirectoryInfo.GetFiles();
-        // Options are added every time the panel is shown and old ones are never cleared, so
-        // opening the panel again lists each file twice.
+        // The old options are cleared first, so each opening lists each file once.
+        listLevelNames.GetComponent<Dropdown>().options.Clear();
         foreach (FileInfo file in Files)
         {
             // Tests the last five characters. A file name shorter than five characters makes
@@ -389,19 +410,18 @@ public class LevelEditor : MonoBehaviour
         // test-play save under that name.
         if (saveLevelName == string.Empty)
         {
-            // Because ".json" is always added, levelName is never empty here, so the check below
-            // never returns early.
-            levelName = levelNameInput.GetComponent<InputField>().text + ".json";
+            levelName = levelNameInput.GetComponent<InputField>().text;
         }
         else
         {
-            levelName = saveLevelName+".json";
+            levelName = saveLevelName;
         }
 
         if (string.IsNullOrEmpty(levelName))
         {
             return;
         }
+        levelName += ".json";
 
 
         string platformLevelPath = GetPlatformLevelPath() + levelName;
