@@ -80,6 +80,10 @@ public class GameManager : MonoBehaviour {
 
         pHreferences.LoadPHreferences();
 
+        // Read here as well as in Start: OnLevelWasLoaded sends "timer started" before Start, and
+        // HUDTimer's tutorial check reads levelName then.
+        levelName = pHreferences.GetString("LevelToLoad");
+
         // The frame rate is capped at 60.
         Application.targetFrameRate = 60;
 
