@@ -19,18 +19,14 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        /// <summary>True only inside Show, before the result callback runs.</summary>
-        public static bool isShowing { get; private set; }
+        /// <summary>An ad ends as soon as it is shown, so none is ever still showing.</summary>
+        public static bool isShowing { get { return false; } }
 
         public static bool IsReady() { return Ready; }
 
         public static bool IsReady(string placementId) { return Ready; }
 
         public static void Show() { Show(null, null); }
-
-        public static void Show(ShowOptions showOptions) { Show(null, showOptions); }
-
-        public static void Show(string placementId) { Show(placementId, null); }
 
         /// <summary>
         /// Shows an ad: ends at once with NextResult, or Failed if none is ready, and gives the
@@ -42,15 +38,6 @@ namespace UnityEngine.Advertisements
             ShowCount++;
             LastPlacementId = placementId;
             Debug.Log("Advertisement.Show(" + (placementId ?? "default") + ") -> " + result);
-            isShowing = true;
-            try
-            {
-                OnShowing?.Invoke(placementId);
-            }
-            finally
-            {
-                isShowing = false;
-            }
             showOptions?.resultCallback?.Invoke(result);
         }
 
@@ -68,18 +55,13 @@ namespace UnityEngine.Advertisements
         /// <summary>The placement of the last Show call (null for the default placement).</summary>
         public static string LastPlacementId { get; private set; }
 
-        /// <summary>Called during Show while isShowing is true, with the placement id.</summary>
-        public static Action<string> OnShowing { get; set; }
-
-        /// <summary>Puts back the defaults: ready, Finished, no shows counted, no hook.</summary>
+        /// <summary>Puts back the defaults: ready, Finished, no shows counted.</summary>
         public static void ResetStandIn()
         {
             Ready = true;
             NextResult = ShowResult.Finished;
             ShowCount = 0;
             LastPlacementId = null;
-            OnShowing = null;
-            isShowing = false;
         }
     }
 }
