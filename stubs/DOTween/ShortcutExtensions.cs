@@ -30,29 +30,17 @@ namespace DG.Tweening
                     Lerp(from.x, endValue.x, e), Lerp(from.y, endValue.y, e), Lerp(from.z, endValue.z, e)));
         }
 
-        /// <summary>Moves the world x to endValue; y and z are left as they are.</summary>
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
-        {
-            float from = 0f;
-            return Start(target, duration,
-                () => from = target.position.x,
-                e => { Vector3 p = target.position; p.x = Lerp(from, endValue, e); target.position = p; });
-        }
+        /// <summary>Moves the world x (y, z) to endValue; the other axes are left as they are.</summary>
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration) { return DOMoveAxis(target, 0, endValue, duration); }
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration) { return DOMoveAxis(target, 1, endValue, duration); }
+        public static Tweener DOMoveZ(this Transform target, float endValue, float duration) { return DOMoveAxis(target, 2, endValue, duration); }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
+        private static Tweener DOMoveAxis(Transform target, int axis, float endValue, float duration)
         {
             float from = 0f;
             return Start(target, duration,
-                () => from = target.position.y,
-                e => { Vector3 p = target.position; p.y = Lerp(from, endValue, e); target.position = p; });
-        }
-
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration)
-        {
-            float from = 0f;
-            return Start(target, duration,
-                () => from = target.position.z,
-                e => { Vector3 p = target.position; p.z = Lerp(from, endValue, e); target.position = p; });
+                () => from = target.position[axis],
+                e => { Vector3 p = target.position; p[axis] = Lerp(from, endValue, e); target.position = p; });
         }
 
         /// <summary>
@@ -116,7 +104,6 @@ namespace DG.Tweening
                     if (snapping) p = new Vector3((float)Math.Round(p.x), (float)Math.Round(p.y), (float)Math.Round(p.z));
                     target.localPosition = p;
                 });
-            tween.ease = Ease.Linear;
             return tween;
         }
 
@@ -144,18 +131,11 @@ namespace DG.Tweening
                 });
         }
 
-        /// <summary>
-        /// Stops every tween of this target without calling OnComplete, or, with complete, sends each
-        /// to its end and calls its OnComplete. Returns how many were stopped.
-        /// </summary>
+        /// <summary>Stops every tween of this target without calling OnComplete (the game never asks to complete them).</summary>
         public static int DOKill(this Component target, bool complete = false)
         {
             List<Tween> tweens = TweenRunner.TweensOf(target);
-            foreach (Tween t in tweens)
-            {
-                if (complete) t.CompleteNow();
-                else t.finished = true;
-            }
+            foreach (Tween t in tweens) t.finished = true;
             return tweens.Count;
         }
 

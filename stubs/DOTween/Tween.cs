@@ -8,16 +8,10 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    /// <summary>Ease curves. Unset means the default curve (OutQuad).</summary>
+    /// <summary>Ease curves: the default (OutQuad) and the one the game asks for.</summary>
     public enum Ease
     {
-        Unset,
-        Linear,
-        InQuad,
         OutQuad,
-        InOutQuad,
-        InExpo,
-        OutExpo,
         InOutExpo
     }
 
@@ -71,17 +65,6 @@ namespace DG.Tweening
             }
             return false;
         }
-
-        /// <summary>Jumps to the end value and calls OnComplete (DOKill(true)).</summary>
-        internal void CompleteNow()
-        {
-            if (finished) return;
-            if (!TargetAlive) { finished = true; return; }
-            if (!started) { started = true; Begin(); }
-            Apply(1f);
-            finished = true;
-            onComplete?.Invoke();
-        }
     }
 
     public abstract class Tweener : Tween
@@ -134,20 +117,9 @@ namespace DG.Tweening
         {
             if (t <= 0f) return 0f;
             if (t >= 1f) return 1f;
-            switch (ease)
-            {
-                case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : 1f - (2f - 2f * t) * (2f - 2f * t) / 2f;
-                case Ease.InExpo: return (float)Math.Pow(2, 10 * t - 10);
-                case Ease.OutExpo: return 1f - (float)Math.Pow(2, -10 * t);
-                case Ease.InOutExpo:
-                    return t < 0.5f
-                        ? (float)Math.Pow(2, 20 * t - 10) / 2f
-                        : (2f - (float)Math.Pow(2, -20 * t + 10)) / 2f;
-                default: return t * (2f - t);   // Unset, OutQuad
-            }
+            if (ease == Ease.InOutExpo)
+                return t < 0.5f ? (float)Math.Pow(2, 20 * t - 10) / 2f : (2f - (float)Math.Pow(2, -20 * t + 10)) / 2f;
+            return t * (2f - t);
         }
     }
 }

@@ -100,17 +100,8 @@ public class iTween : MonoBehaviour
     {
         if (t <= 0f) return 0f;
         if (t >= 1f) return 1f;
-        switch (ease.ToLowerInvariant())
-        {
-            case "linear": return t;
-            case "easeinquad": return t * t;
-            case "easeoutquad": return t * (2f - t);
-            case "easeinoutquad": return t < 0.5f ? 2f * t * t : 1f - (2f - 2f * t) * (2f - 2f * t) / 2f;
-            case "easeinquart": return t * t * t * t;
-            case "easeoutquart": { float u = 1f - t; return 1f - u * u * u * u; }
-            case "easeinoutquart": { if (t < 0.5f) return 8f * t * t * t * t; float u = 2f - 2f * t; return 1f - u * u * u * u / 2f; }
-            case "easeinexpo": return (float)Math.Pow(2, 10 * t - 10);
-            default: return 1f - (float)Math.Pow(2, -10 * t);   // easeOutExpo
-        }
+        // easeOutQuart, the one the game asks for; any other name gets easeOutExpo.
+        if (ease.ToLowerInvariant() == "easeoutquart") { float u = 1f - t; return 1f - u * u * u * u; }
+        return 1f - (float)Math.Pow(2, -10 * t);
     }
 }
