@@ -96,7 +96,7 @@ public class Bomb : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The shown waits add up to 2.3 seconds before the counter text is cleared.
+	/// The shown waits add up to 2.3 seconds before the counter text is cleared and the bomb goes off.
 	/// </summary>
 	IEnumerator Countdown() {
 		Messenger.Broadcast("sfx bomb");
@@ -108,6 +108,7 @@ public class Bomb : MonoBehaviour {
 		counter.text = "1";
 		yield return new WaitForSeconds(.3f);
 		counter.text = string.Empty;
+		AfterShock();
 	}
 
 	void AfterShock() {

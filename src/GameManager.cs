@@ -127,6 +127,7 @@ public class GameManager : MonoBehaviour {
         Messenger.AddListener("next level", OnNextLevel);
 
         Messenger.AddListener("after watch ad", AfterWatchAD);
+        Messenger<GameObject>.AddListener("bomb destroy", OnBombDestroy);
     }
 
     void OnDisable()
@@ -141,6 +142,7 @@ public class GameManager : MonoBehaviour {
         Messenger.RemoveListener("next level", OnNextLevel);
 
         Messenger.RemoveListener("after watch ad", AfterWatchAD);
+        Messenger<GameObject>.RemoveListener("bomb destroy", OnBombDestroy);
     }
 
      
@@ -181,6 +183,13 @@ public class GameManager : MonoBehaviour {
         // This looks up the HUD object by name every frame and assumes it exists in every scene
         // that has this component.
         GameObject.Find("scorehud").GetComponent<Text>().text = gamePoints.ToString();
+    }
+
+    void OnBombDestroy(GameObject element)
+    {
+
+        Instantiate(element.GetComponent<CheckElement>().explosion, element.transform.position, element.transform.rotation);
+        Destroy(element);
     }
 
     void AddPoints()

@@ -13,9 +13,9 @@ public class Platform : MonoBehaviour {
 	}
 
 	void FixedUpdate(){		
-		// The result is the sum of both targets' positions, not a point between them. For example,
-		// A at (1,0,0) and B at (2,3,0) give (3,3,0).
-		transform.position = targetA.transform.position + targetB.transform.position;
+		// The point halfway between both targets' positions. For example, A at (1,0,0) and B at
+		// (2,3,0) give (1.5,1.5,0).
+		transform.position = (targetA.transform.position + targetB.transform.position) / 2;
 	}	
 
 }
