@@ -271,11 +271,7 @@ public class EditorTests : World
 			Engine.hostAliases["levels.example"] = server.Host;
 			OpenEditor();
 			editor.OnLoadLevelShow();
-			// The frames wait on a real request, so they are paced in real time.
-			for (int i = 0; i < 400 && editor.levelNamesArray.Length == 0; i++) {
-				System.Threading.Thread.Sleep(5);
-				Engine.Step();
-			}
+			Engine.Step();
 		}
 		Assert.Equal(new[] { "first.json", "second.json" }, editor.levelNamesArray);
 	}
