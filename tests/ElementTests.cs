@@ -85,7 +85,7 @@ public class ElementTests : World
 	static Vector2 Panel(string name) { return GameObject.Find(name).GetComponent<RectTransform>().anchoredPosition; }
 
 	[Fact]
-	public void E1_BlockLandsOnPlatformRidesItAndStepsOff()
+	public void BlockLandsOnPlatformRidesItAndStepsOff()
 	{
 		Level(("tile_1x1", 2, 0), ("platform", 2, 1), ("bone", 2, 3), ("tile_1x1", 3, 2));
 		GameObject platform = Named("platform"), bone = Named("bone");
@@ -135,7 +135,7 @@ public class ElementTests : World
 	}
 
 	[Fact]
-	public void E2_MudStopsAndHoldsTheBlockWithParticlesAndSound()
+	public void MudStopsAndHoldsTheBlockWithParticlesAndSound()
 	{
 		Level(("tile_1x1", 0, 0), ("tile_1x1", 1, 0), ("mud", 2, 0), ("tile_1x1", 3, 0), ("tile_1x1", 4, 0), ("bone", 0, 1));
 		Listen("sfx mud");
@@ -153,7 +153,7 @@ public class ElementTests : World
 	}
 
 	[Fact]
-	public void E3_SpikesDestroyTheBlockAndOpenRetry()
+	public void SpikesDestroyTheBlockAndOpenRetry()
 	{
 		Level(("tile_1x1", 0, 0), ("tile_1x1", 1, 0), ("spikesHolder", 2, 0), ("tile_1x1", 3, 0), ("bone", 1, 1), ("skull", 3, 1));
 		Listen("sfx connect");
@@ -166,7 +166,7 @@ public class ElementTests : World
 	}
 
 	[Fact]
-	public void E4_FragileTileCrumblesOnTheSecondSeparateStep()
+	public void FragileTileCrumblesOnTheSecondSeparateStep()
 	{
 		Level(("tile_1x1", 1, 0), ("fragileHolder", 2, 0), ("tile_1x1", 3, 0), ("tile_1x1", 2, -3), ("bone", 1, 1));
 		Listen("sfx crumble");
@@ -186,7 +186,7 @@ public class ElementTests : World
 	}
 
 	[Fact]
-	public void E5_TeleportMovesTheBlockToTheExitAfterHalfASecond()
+	public void TeleportMovesTheBlockToTheExitAfterHalfASecond()
 	{
 		Level(("tile_1x1", 0, 0), ("tile_1x1", 1, 0), ("teleportIn", 2, 0), ("tile_1x1", 3, 0), ("tile_1x1", 6, 2), ("teleportOut", 6, 3), ("bone", 0, 1));
 		Listen("sfx teleport");
@@ -250,7 +250,7 @@ public class ElementTests : World
 	}
 
 	[Fact]
-	public void E6_BombPlacedByDragCountsDownOnADoubleTapAndBlowsAwayItsNeighbours()
+	public void BombPlacedByDragCountsDownOnADoubleTapAndBlowsAwayItsNeighbours()
 	{
 		Level(("tile_1x1", 1, 0), ("tile_1x1", 2, 0), ("tile_1x1", 3, 0), ("bone", 1, 1), ("skull", 3, 1));
 		Bomb bomb = MakeBomb();
@@ -290,7 +290,7 @@ public class ElementTests : World
 	}
 
 	[Fact]
-	public void E7_MagnetMovesOneCellWhenFreeAndChecksBelowWhenHoldingABlock()
+	public void MagnetMovesOneCellWhenFreeAndChecksBelowWhenHoldingABlock()
 	{
 		Level(("magnet", 2, 4), ("tile_1x1", 4, 3), ("tile_1x1", 0, 4));
 		GameObject magnet = Named("magnet");
@@ -318,7 +318,7 @@ public class ElementTests : World
 	}
 
 	[Fact]
-	public void E8_CarrierStandsBetweenItsTargetsParentsABlockThatEntersAndReleasesItOnExit()
+	public void CarrierStandsBetweenItsTargetsParentsABlockThatEntersAndReleasesItOnExit()
 	{
 		Level(("tile_1x1", 1, 0), ("tile_1x1", 2, 0), ("tile_1x1", 3, 0), ("tile_1x1", 4, 0), ("bone", 3, 1), ("tile_1x1", 5, -2));
 		GameObject a = Scenes.Obj("targetA"), b = Scenes.Obj("targetB"), carrier = Scenes.Obj("carrier");
@@ -360,7 +360,7 @@ public class ElementTests : World
 	}
 
 	[Fact]
-	public void E9_DragLeftShowsTheNextPageWithITween()
+	public void DragLeftShowsTheNextPageWithITween()
 	{
 		MouseDragButtons page = Page();
 		Drag(-2);
