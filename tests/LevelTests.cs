@@ -191,7 +191,7 @@ public class LevelTests : World
 		WriteLevel("level3", 60, Floor(0, 4, ("bone", 0, 1), ("bone", 2, 1), ("bone", 4, 1)));
 		Play("level3");
 		Swipe(At(0, 1), At(1.6f, 1));
-		Engine.Run(1.1f);
+		Engine.Run(1.2f);
 		Assert.Contains("retry level dialog", heard);
 		Assert.Equal(new Vector2(0, 0), Anchored("PanelRetry"));
 		GameObject last = GameObject.FindGameObjectWithTag("dynamic");

@@ -165,6 +165,8 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.unscaledDeltaTime = dt;
 			float scaled = dt * Time.timeScale;
+			// As in Unity, a script's Start comes before its first FixedUpdate, mouse event and Update.
+			ForEachScript(mb => { if (!mb.started) { mb.started = true; Invoke(mb, "Start", null); } });
 			fixedTime += scaled;
 			while (fixedTime >= Time.fixedDeltaTime) {
 				fixedTime -= Time.fixedDeltaTime;
@@ -175,7 +177,6 @@ namespace UnityEngine
 			Time.deltaTime = scaled;
 			Time.time += scaled;
 			Input.SendMouseEvents();
-			ForEachScript(mb => { if (!mb.started) { mb.started = true; Invoke(mb, "Start", null); } });
 			ForEachScript(mb => { if (mb.started) Invoke(mb, "Update", null); });
 			RunCoroutines();
 			ForEachScript(mb => { if (mb.started) Invoke(mb, "LateUpdate", null); });
