@@ -47,7 +47,6 @@ namespace UnityEngine
 		public static string streamingAssetsPath { get; internal set; } = "";
 		public static string dataPath { get; internal set; } = "";
 		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
-		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string loadedLevelName { get; internal set; } = "";
@@ -451,12 +450,6 @@ namespace UnityEngine
 			Advance(co);
 			if (!co.done) coroutines.Add(co);
 			return co;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner, string name)
-		{
-			foreach (Coroutine co in coroutines)
-				if (co.owner == owner && (name == null || co.stack.Last().GetType().Name.Contains("<" + name + ">"))) co.done = true;
 		}
 
 		static void RunCoroutines()

@@ -39,7 +39,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (!IsNull(go)) go.transform.root.gameObject.keepOnLoad = true;
+			if (!IsNull(go)) go.keepOnLoad = true;
 		}
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
@@ -83,7 +83,6 @@ namespace UnityEngine
 		public Transform transform { get { return transformComponent; } }
 		public GameObject gameObject { get { return this; } }
 		public string tag { get { return tagName; } set { tagName = value; } }
-		public int layer { get; set; }
 		public bool activeSelf { get { return activeFlag; } }
 		public bool activeInHierarchy {
 			get { return activeFlag && (transformComponent.parentTransform == null || transformComponent.parentTransform.gameObject.activeInHierarchy); }
@@ -215,7 +214,6 @@ namespace UnityEngine
 				Engine.EnabledChanged(this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledFlag && owner.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -234,9 +232,6 @@ namespace UnityEngine
 			object[] args = m.GetParameters().Length == 0 ? new object[0] : new object[] { value };
 			return StartCoroutine((IEnumerator)m.Invoke(this, args));
 		}
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object
@@ -271,7 +266,6 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-		public Vector3 localScale { get; set; } = Vector3.one;
 
 		public Vector3 position {
 			get { return parentTransform == null ? localPos : parentTransform.position + parentTransform.rotation * localPos; }
@@ -282,13 +276,8 @@ namespace UnityEngine
 			set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
@@ -339,6 +328,5 @@ namespace UnityEngine
 			get { return new Vector2(localPos.x, localPos.y); }
 			set { localPos = new Vector3(value.x, value.y, localPos.z); }
 		}
-		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 	}
 }
