@@ -33,7 +33,7 @@ using System.Collections.Generic;
 
 			Delegate d = eventTable[eventType];
 			if (d != null && d.GetType() != listenerBeingAdded.GetType()) {
-				throw new ListenerException(string.Format("Attempting to add listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being added has type {2}", eventType, d.GetType().Name, listenerBeingAdded.GetType().Name));
+				throw new ListenerException(string.Format("Event {0} holds {1} handlers; a {2} handler can't join them.", eventType, d.GetType().Name, listenerBeingAdded.GetType().Name));
 			}
 		}
 
@@ -42,12 +42,12 @@ using System.Collections.Generic;
 				Delegate d = eventTable[eventType];
 
 				if (d == null) {
-					throw new ListenerException(string.Format("Attempting to remove listener for type {0} but current listener is null.", eventType));
+					throw new ListenerException(string.Format("Event {0} has no handlers left to remove.", eventType));
 				} else if (d.GetType() != listenerBeingRemoved.GetType()) {
-					throw new ListenerException(string.Format("Attempting to remove listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being removed has type {2}", eventType, d.GetType().Name, listenerBeingRemoved.GetType().Name));
+					throw new ListenerException(string.Format("Event {0} holds {1} handlers; a {2} handler can't be removed from it.", eventType, d.GetType().Name, listenerBeingRemoved.GetType().Name));
 				}
 			} else {
-				throw new ListenerException(string.Format("Attempting to remove listener for type {0} but Messenger doesn't know about this event type.", eventType));
+				throw new ListenerException(string.Format("Event {0} was never listened to, so there is nothing to remove.", eventType));
 			}
 		}
 
@@ -62,12 +62,12 @@ using System.Collections.Generic;
 
 		static public void OnBroadcasting(string eventType, MessengerMode mode) {
 			if (mode == MessengerMode.REQUIRE_LISTENER && !eventTable.ContainsKey(eventType)) {
-				throw new BroadcastException(string.Format("Broadcasting message {0} but no listener found.", eventType));
+				throw new BroadcastException(string.Format("Event {0} was sent, but nothing listens to it.", eventType));
 			}
 		}
 
 		static public BroadcastException CreateBroadcastSignatureException(string eventType) {
-			return new BroadcastException(string.Format("Broadcasting message {0} but listeners have a different signature than the broadcaster.", eventType));
+			return new BroadcastException(string.Format("Event {0} was sent with arguments its handlers don't take.", eventType));
 		}
 
 		public class BroadcastException : Exception {
