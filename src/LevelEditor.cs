@@ -608,7 +608,7 @@ public class LevelEditor : MonoBehaviour
     /// On Android the streaming assets folder is inside the package and cannot be read with File
     /// APIs, so the persistent data folder is used there instead.
     /// </summary>
-    private static string GetPlatformLevelPath()
+    public static string GetPlatformLevelPath()
     {
         if (Application.platform == RuntimePlatform.Android)
         {

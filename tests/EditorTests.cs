@@ -45,6 +45,7 @@ public class EditorTests : World
 		GameObject go = Scenes.Obj("LevelEditor");
 		go.transform.position = new Vector3(2, 1, 0);
 		editor = go.AddComponent<LevelEditor>();
+		go.AddComponent<LevelUpload>();
 		editor.loadLevelPanel = Scenes.Ui("Panel Load", canvas, -1200, 0);
 		editor.saveLevelPanel = Scenes.Ui("Panel Save", canvas, -1200, 0);
 		foreach (string field in new[] { "levelNameInput", "levelNameOutput", "levelTimeInput", "levelTimeOutput", "levelAuthorInput", "levelAuthorOutput" }) {
@@ -153,8 +154,12 @@ public class EditorTests : World
 	}
 
 	[Fact]
-	public void SaveWritesTheFieldsAndTilesUploadAnnouncesItAndTheLevelLoadsBack()
+	public void SaveWritesTheFieldsAndTilesUploadSendsItToTheServerAndTheLevelLoadsBack()
 	{
+		string served = Path.Combine(persistent, "server");
+		Directory.CreateDirectory(served);
+		using LevelServer server = LevelServer.Start(served);
+		Engine.hostAliases["levels.example"] = server.Host;
 		OpenEditor();
 		editor.OnCreateTile1x1();
 		editor.OnCreateTileAngle();
@@ -166,18 +171,22 @@ public class EditorTests : World
 		Engine.Run(1.1f);
 		Assert.Equal(Vector2.zero, Anchored(editor.saveLevelPanel));
 
-		string heard = null;
-		Messenger<string>.AddListener("upload level", name => heard = name);
 		Type(editor.levelNameInput, "");
 		editor.OnUploadLevel();
+		Engine.Step();
 		Assert.Empty(Directory.GetFiles(levels));
+		Assert.Empty(Directory.GetFiles(served));
+		Assert.Empty(Engine.exceptions);
 
 		Type(editor.levelNameInput, "mine");
 		Type(editor.levelAuthorInput, "me");
 		Type(editor.levelTimeInput, "120");
 		editor.OnUploadLevel();
 		Engine.Run(1.1f);
-		Assert.Equal("mine.json", heard);
+		Assert.Equal(File.ReadAllText(Path.Combine(levels, "mine.json")), File.ReadAllText(Path.Combine(served, "mine.json")));
+		editor.OnLoadLevelShow();
+		Engine.Step();
+		Assert.Equal(new[] { "mine.json" }, editor.levelNamesArray);
 		Assert.Equal(new Vector2(-1200, 0), Anchored(editor.saveLevelPanel));
 		LevelEditor.SaveLevelTiles saved = LevelEditor.LoadJSON(Path.Combine(levels, "mine.json"));
 		Assert.Equal(("mine", "me", "120"), (saved.LevelName, saved.LevelAuthor, saved.LevelTime));

@@ -1,6 +1,8 @@
-// Stand-in for Unity's WWW (UnityEngine): a local path or file:// URL reads the file at once; an
-// http URL is fetched for real, with Engine.hostAliases pointing a host name at this machine.
+// Stand-in for Unity's WWW and WWWForm (UnityEngine): a local path or file:// URL reads the file at
+// once; an http URL is fetched for real (a GET, or a form-urlencoded POST of a WWWForm), with
+// Engine.hostAliases pointing a host name at this machine.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -22,7 +24,9 @@ namespace UnityEngine
 		public byte[] bytes { get { return data; } }
 		public string text { get { return Encoding.UTF8.GetString(data); } }
 
-		public WWW(string url)
+		public WWW(string url) : this(url, null) { }
+
+		public WWW(string url, WWWForm form)
 		{
 			this.url = url;
 			if (url.StartsWith("http://") || url.StartsWith("https://")) {
@@ -33,7 +37,7 @@ namespace UnityEngine
 					uri.Host = hostPort[0];
 					if (hostPort.Length > 1) uri.Port = int.Parse(hostPort[1]);
 				}
-				fetch = Fetch(uri.Uri);
+				fetch = Fetch(uri.Uri, form);
 				return;
 			}
 			string path = url.StartsWith("file://") ? url.Substring(7) : url;
@@ -41,10 +45,10 @@ namespace UnityEngine
 			else error = "Couldn't open file " + path;
 		}
 
-		async Task Fetch(Uri uri)
+		async Task Fetch(Uri uri, WWWForm form)
 		{
 			try {
-				HttpResponseMessage response = await client.GetAsync(uri);
+				HttpResponseMessage response = form == null ? await client.GetAsync(uri) : await client.PostAsync(uri, new FormUrlEncodedContent(form.fields));
 				data = await response.Content.ReadAsByteArrayAsync();
 				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			} catch (Exception e) {
@@ -53,5 +57,12 @@ namespace UnityEngine
 		}
 
 		public void Dispose() { }
+	}
+
+	public class WWWForm
+	{
+		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
 	}
 }
