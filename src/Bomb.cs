@@ -53,18 +53,23 @@ public class Bomb : MonoBehaviour {
 	}
 
 	void OnDraggingStart(DragInfo dragInfo) {
+		// Only a drag that starts on the holder moves the bomb.
+		dragging = false;
 		Ray ray = Camera.main.ScreenPointToRay( dragInfo.pos );
 		RaycastHit hit;
 		if(Physics.Raycast(ray, out hit, Mathf.Infinity)) {
 			Debug.Log(hit.collider.name);
 			if(hit.collider.name == "bombHolder") { 
+				dragging = true;
 				ObjToCursor(dragInfo);
 			}
 		}
 	}
 
 	void OnDragging(DragInfo dragInfo) {
-		ObjToCursor(dragInfo);
+		if(dragging) {
+			ObjToCursor(dragInfo);
+		}
 	}
 
 	void OnDraggingEnd(DragInfo dragInfo) {
@@ -78,8 +83,9 @@ public class Bomb : MonoBehaviour {
 	}
 
 	void OnMultiTap(Tap tap) {
-		// A double tap arms the bomb only when the last Update found its cell clear.
-		if((tap.count==2) && (fuseClear)) {
+		// A double tap on the bomb's own cell arms it only when the last Update found that cell clear.
+		Vector3 tapped = Camera.main.ScreenToWorldPoint(new Vector3(tap.pos.x, tap.pos.y, dragZ));
+		if((tap.count==2) && (fuseClear) && Mathf.Round(tapped.x) == transform.position.x && Mathf.Round(tapped.y) == transform.position.y) {
 			// Snaps again so the countdown and later neighbour checks start from a whole cell.
 			RoundPosition();
 			StartCoroutine("Countdown");

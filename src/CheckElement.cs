@@ -468,6 +468,8 @@ public class CheckElement : MonoBehaviour
 
         RoundPosition();
         artifactState = State.Idle;
+        // Matched here, so Update does not match again before the destroys apply.
+        previousArtifactState = State.Idle;
 
         if (artifactState != State.Dropped && artifactState != State.Moving && gameObject.name != "stone")
         {
@@ -594,6 +596,7 @@ public class CheckElement : MonoBehaviour
                         {
                             transform.DOKill();
                             artifactState = State.Idle;
+                            previousArtifactState = State.Idle;
 
                             if (gameObject.name != "stone")
                             {

@@ -965,7 +965,7 @@ public class GameManager : MonoBehaviour {
         // Streak checks scan stored star counts in order and reset the counter on any level with
         // fewer than three stars, so they need that many consecutive three-star levels. Levels
         // never played read as 0 and break the streak.
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i <= 100; i++)
         {
 
             int result = pHreferences.GetInt("level" + i + "Stars");
@@ -1439,7 +1439,7 @@ public class GameManager : MonoBehaviour {
 
         int counter = 0;
 
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i <= 100; i++)
         {
 
             int result = pHreferences.GetInt("level" + i + "Stars");
@@ -1559,7 +1559,7 @@ public class GameManager : MonoBehaviour {
 
         int counter = 0;
 
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i <= 100; i++)
         {
 
             int result = pHreferences.GetInt("level" + i + "Stars");
@@ -1569,7 +1569,7 @@ public class GameManager : MonoBehaviour {
 
                 counter++;
 
-                // This needs 25 consecutive three-star levels among levels 0 to 99.
+                // This needs 25 consecutive three-star levels among levels 0 to 100.
                 if(counter == 25)
                 {
 

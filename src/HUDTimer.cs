@@ -97,12 +97,12 @@ public class HUDTimer : MonoBehaviour {
 
     void OnTimerStarted()
     {
-        // Started before timerStarted is set; the coroutine runs synchronously up to its first
-        // yield, so a tutorial's locking of controls happens within this call.
+        // The coroutine runs synchronously up to its first yield, so a tutorial's locking of
+        // controls happens within this call; it sets timerStarted when it ends, so the clock
+        // starts at once without a tutorial and after the tutorial's clip with one.
         StartCoroutine("CheckTutorial");
         // The starting time comes from GameManager on every start, discarding any remaining value.
         this.seconds = GameObject.Find("GameManager").GetComponent<GameManager>().levelTime;
-        this.timerStarted = true;
     }
 
     void OnTimerPaused()

@@ -5,6 +5,7 @@ using System;
 using Newtonsoft.Json;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
 
@@ -520,8 +521,7 @@ public class LevelEditor : MonoBehaviour
             levelName = tLevelName.Substring(0, tLevelName.Length - 4) + ".json";
         }
 
-        // This stream is never closed, so the source file stays open until the stream is
-        // collected.
+        // The stream is closed once the XML is read, also when reading throws.
         FileStream fs = System.IO.File.OpenRead(platformLevelPath);
         platformLevelPath = GetPlatformLevelPath() + levelName;
         XmlDocument readLevelXML = new XmlDocument();
@@ -534,7 +534,10 @@ public class LevelEditor : MonoBehaviour
         saveLevel.LevelAuthor = "Norsatro";
         saveLevel.LevelTime = "180";
         
-        readLevelXML.Load(fs);
+        using (fs)
+        {
+            readLevelXML.Load(fs);
+        }
         XmlNodeList nodeList = readLevelXML.GetElementsByTagName("tile");
         // Values are kept in the static fields from one tile to the next. A tile that lacks a
         // child element inherits that value from the tile before it.
@@ -550,17 +553,17 @@ public class LevelEditor : MonoBehaviour
                     {
                         if (position.Name == "x")
                         {
-                            // float.Parse uses the current culture, so a machine with comma
-                            // decimals reads "1.5" differently or throws.
-                            posX = float.Parse(position.InnerText);
+                            // Read with the invariant culture, so "1.5" means the same on a
+                            // machine with comma decimals.
+                            posX = float.Parse(position.InnerText, CultureInfo.InvariantCulture);
                         }
                         if (position.Name == "y")
                         {
-                            posY = float.Parse(position.InnerText);
+                            posY = float.Parse(position.InnerText, CultureInfo.InvariantCulture);
                         }
                         if (position.Name == "z")
                         {
-                            posZ = float.Parse(position.InnerText);
+                            posZ = float.Parse(position.InnerText, CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -571,15 +574,15 @@ public class LevelEditor : MonoBehaviour
                     {
                         if (rotation.Name == "x")
                         {
-                            rotX = float.Parse(rotation.InnerText);
+                            rotX = float.Parse(rotation.InnerText, CultureInfo.InvariantCulture);
                         }
                         if (rotation.Name == "y")
                         {
-                            rotY = float.Parse(rotation.InnerText);
+                            rotY = float.Parse(rotation.InnerText, CultureInfo.InvariantCulture);
                         }
                         if (rotation.Name == "z")
                         {
-                            rotZ = float.Parse(rotation.InnerText);
+                            rotZ = float.Parse(rotation.InnerText, CultureInfo.InvariantCulture);
                         }
                     }
                 }

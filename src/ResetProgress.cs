@@ -27,8 +27,8 @@ public class ResetProgress : MonoBehaviour {
 	
 	void OnYes()
 	{
-		// Clears levels 1 through 99 only; keys for any higher level number stay.
-		for(int i = 1; i<100; i++)
+		// Clears levels 1 through 100; keys for any higher level number stay.
+		for(int i = 1; i<101; i++)
 		{
 			//reset progress
 			pHreferences.DeleteKey("level"+i+"Status");

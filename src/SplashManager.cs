@@ -114,10 +114,13 @@ public class SplashManager : MonoBehaviour {
             WWW www = new WWW(fromPath + fileName);
             yield return www;
 
-            // Written after each request finishes; a missing source gives empty or null bytes that
-            // still end up here.
-            System.IO.File.WriteAllBytes(toPath + fileName, www.bytes);
-            // Only after the final name is written does the splash continue.
+            // Written after each request finishes; a source that fails to load is skipped, so no
+            // empty copy is left and the splash still goes on.
+            if (string.IsNullOrEmpty(www.error))
+            {
+                System.IO.File.WriteAllBytes(toPath + fileName, www.bytes);
+            }
+            // Only after the final name is done does the splash continue.
             if (Array.IndexOf(filesNamesToCopy, fileName) == (filesNamesToCopy.Length - 1))
             {
                 isCopied = true;

@@ -54,15 +54,19 @@ public class TeleportIn : MonoBehaviour {
 		if(!tileLevelEditorMode)
 		{	
 			if(canTeleport && collider.gameObject.tag == "dynamic"){
+				// Closed until the move, so neither handler starts another teleport meanwhile.
+				canTeleport = false;
 				// The effect is switched off again two seconds later by StopParticle.
 				teleportWormhole.gameObject.SetActive (true);				
 				StartCoroutine(StopParticle());
+				Messenger.Broadcast("sfx teleport");
 				go.SendMessage ("OnElementSpitOut");
 				
 				// The half-second delay lets the effects play before the object appears at the
 				// exit.
 				yield return new WaitForSeconds(.5f);
 				
+				canTeleport = true;
 				collider.transform.position = go.transform.position;			
 			}
 		}
@@ -78,8 +82,8 @@ public class TeleportIn : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Runs every physics step while the object stays inside, so each step starts another move and
-	/// another sound until the exit blocks it.
+	/// Runs every physics step while the object stays inside, so an object that waited while the
+	/// exit was occupied goes once the exit is free.
 	/// </summary>
 	IEnumerator OnTriggerStay(Collider collider) {
 		
@@ -87,12 +91,14 @@ public class TeleportIn : MonoBehaviour {
 		{	
 			if(canTeleport && collider.gameObject.tag == "dynamic"){
 				
+				canTeleport = false;
 				teleportWormhole.Play ();
 				Messenger.Broadcast("sfx teleport");
 				go.SendMessage ("OnElementSpitOut");
 				
 				yield return new WaitForSeconds(.5f);
 				
+				canTeleport = true;
 				collider.transform.position = go.transform.position;			
 			}
 		}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -262,7 +263,10 @@ public class EditorTests : World
 			+ "<tile><name>stone</name><meta>7</meta><position><x>3</x></position></tile>"
 			+ "<tile><name>platform</name><position><y>-1</y></position></tile>"
 			+ "</level>");
-		LevelEditor.ConvertLevel("old.xml");
+		// On a machine whose locale writes decimals with a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { LevelEditor.ConvertLevel("old.xml"); } finally { CultureInfo.CurrentCulture = culture; }
 
 		LevelEditor.SaveLevelTiles level = LevelEditor.LoadJSON(Path.Combine(levels, "old.json"));
 		Assert.Equal(("old.json", "Norsatro", "180"), (level.LevelName, level.LevelAuthor, level.LevelTime));

@@ -199,7 +199,7 @@ public class ElementTests : World
 		Assert.Equal(1, At(bone).y);
 		Engine.Run(0.4f);
 		Assert.Equal(new Vector3(6, 3, 0), At(bone));
-		Assert.Contains("sfx teleport", heard);
+		Assert.Equal(new[] { "sfx teleport" }, heard);
 		Engine.Run(2);
 		Assert.False(inEffect.activeSelf || outEffect.activeSelf);
 	}
@@ -255,6 +255,13 @@ public class ElementTests : World
 		Level(("tile_1x1", 1, 0), ("tile_1x1", 2, 0), ("tile_1x1", 3, 0), ("bone", 1, 1), ("skull", 3, 1));
 		Bomb bomb = MakeBomb();
 		Listen("sfx bomb");
+		// A drag that starts off the holder and a double tap off the bomb leave it be.
+		IT_Gesture.DraggingStart(new DragInfo(Screen(4, 3)));
+		IT_Gesture.Dragging(new DragInfo(Screen(2, 1)));
+		Engine.Step();
+		IT_Gesture.MultiTap(new Tap(Screen(0, 2), 2));
+		Assert.Equal(new Vector3(-2, 1, 0), At(bomb.gameObject));
+		Assert.Empty(heard);
 		DragBomb(2.2f, 0.9f);
 		Assert.Equal(new Vector3(2, 1, 0), At(bomb.gameObject));
 		Assert.True(bomb.bomb.GetComponent<Renderer>().enabled && !bomb.xbomb.GetComponent<Renderer>().enabled);

@@ -108,6 +108,7 @@ public class LevelTests : World
 		Assert.True(Camera.main.GetComponent<Collider>().enabled);
 		Engine.Run(3.1f);
 		Assert.Null(GameObject.Find("tutorial_lvl4(Clone)"));
+		Assert.Equal("00:59", TextOf("timer"));
 		Assert.True(pause.interactable && Camera.main.GetComponent<CameraPan>().enabled);
 		Assert.False(Camera.main.GetComponent<Collider>().enabled);
 		Assert.Equal(1, Prefs().GetInt("tutorial3"));
@@ -159,6 +160,16 @@ public class LevelTests : World
 		Assert.NotNull(GameObject.Find("explosion(Clone)"));
 		Assert.NotEqual(camera, Camera.main.transform.position);
 		Assert.Equal(new[] { "sfx slide", "sfx connect", "camera shake" }, heard);
+		Assert.Equal("10", TextOf("scorehud"));
+
+		// Landing beside its twin matches once, also when the tweens, kept from the level before,
+		// land it before its Update.
+		heard.Clear();
+		WriteLevel("level3", 60, Floor(0, 4, ("skull", 0, 1), ("skull", 2, 1), ("bone", 3, 1), ("tile_1x1", 5, 2), ("bone", 5, 3)));
+		Play("level3");
+		Swipe(At(5, 3), At(3, 3));
+		Engine.Run(1f);
+		Assert.Equal(new[] { "sfx slide", "sfx drop", "sfx connect", "camera shake" }, heard);
 		Assert.Equal("10", TextOf("scorehud"));
 	}
 

@@ -73,16 +73,18 @@ public class MenuTests : World
 	[Fact]
 	public void FirstLaunchGoesFullscreenCopiesTheLevelsAndOpensTheMenuAfterThreeSeconds()
 	{
+		string[] shipped = { "level100", "halloween15", "christmas15" };
+		foreach (string name in shipped) WriteLevel(name, 60);
 		Scenes.RegisterAll();
 		Application.LoadLevel("splash");
 		Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "mainmenu", 5));
 		Assert.True(Time.time >= 3f);
 		Assert.Equal(1, Prefs().GetInt("FullscreenOn"));
 		Assert.True(Screen.fullScreen);
+		// The other 127 names have no source here, and leave no empty copy.
 		string copies = Path.Combine(persistent, "Levels");
-		Assert.Equal(130, Directory.GetFiles(copies).Length);
-		foreach (string name in new[] { "level100", "halloween15", "christmas15" }) Assert.True(File.Exists(Path.Combine(copies, name + ".json")));
-		Assert.Equal(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Levels", "level1.json")), File.ReadAllText(Path.Combine(copies, "level1.json")));
+		Assert.Equal(shipped.Length, Directory.GetFiles(copies).Length);
+		foreach (string name in shipped) Assert.Equal(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Levels", name + ".json")), File.ReadAllText(Path.Combine(copies, name + ".json")));
 	}
 
 	[Fact]
@@ -372,15 +374,14 @@ public class MenuTests : World
 	}
 
 	[Fact]
-	public void ResetProgressClearsLevelsOneTo99AndKeepsTheRest()
+	public void ResetProgressClearsLevelsOneTo100AndKeepsTheRest()
 	{
 		PHreferences prefs = Prefs();
 		foreach (string key in new[] { "level1Status", "level1Stars", "level99Stars", "level100Status", "GameScore" }) prefs.SetInt(key, 3);
 		Open("mainmenu", () => Scenes.Obj("ResetProgress").AddComponent<ResetProgress>());
 		GameObject.Find("ResetProgress").SendMessage("OnYes");
 		prefs = Prefs();
-		Assert.False(prefs.HasKey("level1Status") || prefs.HasKey("level1Stars") || prefs.HasKey("level99Stars"));
-		Assert.Equal(3, prefs.GetInt("level100Status"));
+		Assert.False(prefs.HasKey("level1Status") || prefs.HasKey("level1Stars") || prefs.HasKey("level99Stars") || prefs.HasKey("level100Status"));
 		Assert.Equal(3, prefs.GetInt("GameScore"));
 	}
 
