@@ -20,7 +20,7 @@ public class CheckElement : MonoBehaviour
     /// Swipe direction from the last release: 0 none, 1 left, 2 right. Update uses it to stop a
     /// slide that has become blocked.
     /// </summary>
-    private int page;
+    private int swipeDirection;
 
     public int speed = 3;
     public int minimumX = -1;
@@ -171,9 +171,9 @@ public class CheckElement : MonoBehaviour
 
         // A left slide whose path has closed is killed and snapped to the grid. A block held by a
         // magnet keeps OnMagnet instead of going Idle.
-        if (page == 1 && canLeft == false && artifactState != State.Dropped && artifactState != State.OnPlatform)
+        if (swipeDirection == 1 && canLeft == false && artifactState != State.Dropped && artifactState != State.OnPlatform)
         {
-            page = 0;
+            swipeDirection = 0;
             transform.DOKill();
 
             if (artifactState != State.OnMagnet)
@@ -184,9 +184,9 @@ public class CheckElement : MonoBehaviour
             RoundPosition();
         }
 
-        if (page == 2 && canRight == false && artifactState != State.Dropped && artifactState != State.OnPlatform)
+        if (swipeDirection == 2 && canRight == false && artifactState != State.Dropped && artifactState != State.OnPlatform)
         {
-            page = 0;
+            swipeDirection = 0;
             transform.DOKill();
 
             if (artifactState != State.OnMagnet)
@@ -217,7 +217,7 @@ public class CheckElement : MonoBehaviour
 
             if (touchDeltaPosition.x < -0.5f)
             {
-                page = 1;
+                swipeDirection = 1;
 
                 if (distanceCounterLeft >= Mathf.CeilToInt(Mathf.Abs(touchDeltaPosition.x) - 0.5f))
                 {
@@ -231,7 +231,7 @@ public class CheckElement : MonoBehaviour
 
             if (touchDeltaPosition.x > 0.5f)
             {
-                page = 2;
+                swipeDirection = 2;
 
                 if (distanceCounterRight >= Mathf.CeilToInt(Mathf.Abs(touchDeltaPosition.x) - 0.5f))
                 {
@@ -342,7 +342,7 @@ public class CheckElement : MonoBehaviour
     /// </summary>
     void MoveElementToMarker()
     {
-        if (page == 1 && canLeft == true)
+        if (swipeDirection == 1 && canLeft == true)
         {
             tweenTime = (float)distanceCounterLeft / 10f;
 
@@ -356,7 +356,7 @@ public class CheckElement : MonoBehaviour
             Messenger.Broadcast("sfx slide");
         }
 
-        if (page == 2 && canRight == true)
+        if (swipeDirection == 2 && canRight == true)
         {
             tweenTime = (float)distanceCounterRight / 10f;
 
@@ -378,7 +378,7 @@ public class CheckElement : MonoBehaviour
     {
         if (!Physics.Raycast(transform.position, new Vector3(-1, 0, 0), out hit, 0.51f))
         {
-            if (page == 1)
+            if (swipeDirection == 1)
             {
                 artifactState = State.Moving;
                 transform.DOMove(new Vector3(transform.position.x - 1f, Mathf.Round(transform.position.y), 0f), 0.25f).OnComplete(OnUnparentPlatform);
@@ -387,7 +387,7 @@ public class CheckElement : MonoBehaviour
 
         if (!Physics.Raycast(transform.position, new Vector3(1, 0, 0), out hit, 0.51f))
         {
-            if (page == 2)
+            if (swipeDirection == 2)
             {
                 artifactState = State.Moving;
                 transform.DOMove(new Vector3(transform.position.x + 1f, Mathf.Round(transform.position.y), 0f), 0.25f).OnComplete(OnUnparentPlatform);

@@ -6,7 +6,7 @@ public class MoveMagnet : MonoBehaviour {
 
 	private Vector2 startPos;
 	private Vector2 endPos;
-	private int page;
+	private int swipeDirection;
 	private Vector2 touchDeltaPosition;
 
 	private Vector3 fwd = new Vector3(0,0,0);
@@ -50,16 +50,16 @@ public class MoveMagnet : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// page is a direction code here: 1 is left, 2 is right. A move happens only if the matching
+	/// swipeDirection is 1 for left and 2 for right. A move happens only if the matching
 	/// check cleared it, and it is one unit over 0.2s.
 	/// </summary>
 	void MoveElement(){
 
-		if(page == 1 && canLeft){
+		if(swipeDirection == 1 && canLeft){
 			transform.DOBlendableMoveBy(new Vector3(-1,0,0), 0.2f);			
 		}
 		
-		if(page == 2 && canRight){ 
+		if(swipeDirection == 2 && canRight){ 
 			transform.DOBlendableMoveBy(new Vector3(1,0,0), 0.2f);			
 		}
 
@@ -70,13 +70,14 @@ public class MoveMagnet : MonoBehaviour {
 			endPos = Input.mousePosition;
 			touchDeltaPosition = endPos - startPos;
 			
-			// page is never reset, so a release with zero delta repeats the previous direction.
+			// swipeDirection is never reset, so a release with zero delta repeats the previous
+			// direction.
 			if(touchDeltaPosition.x < 0){ 				
-				page = 1;			
+				swipeDirection = 1;			
 			}
 			
 			if(touchDeltaPosition.x > 0){ 				
-				page = 2;
+				swipeDirection = 2;
 			}
 			
 			MoveElement();
