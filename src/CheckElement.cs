@@ -344,7 +344,7 @@ public class CheckElement : MonoBehaviour
     {
         if (swipeDirection == 1 && canLeft == true)
         {
-            tweenTime = (float)distanceCounterLeft / 10f;
+            tweenTime = distanceCounterLeft / 10f;
 
             transform.DOMoveX(transform.position.x - tempCountLeft, tweenTime).OnComplete(OnItemStopped).OnUpdate(OnItemMoved);
 
@@ -358,7 +358,7 @@ public class CheckElement : MonoBehaviour
 
         if (swipeDirection == 2 && canRight == true)
         {
-            tweenTime = (float)distanceCounterRight / 10f;
+            tweenTime = distanceCounterRight / 10f;
 
             transform.DOMoveX(transform.position.x + tempCountRight, tweenTime).OnComplete(OnItemStopped).OnUpdate(OnItemMoved);
 

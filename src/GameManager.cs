@@ -592,7 +592,7 @@ public class GameManager : MonoBehaviour {
     {
 
         GameObject.Find("Panel_Tutorials").GetComponent<RectTransform>()
-            .DOAnchorPos(new Vector3(0f, 0f, 0f), (float)1.0, false);
+            .DOAnchorPos(new Vector3(0f, 0f, 0f), 1f, false);
 
     }
 
@@ -600,7 +600,7 @@ public class GameManager : MonoBehaviour {
     {
 
         GameObject.Find("Panel_Tutorials").GetComponent<RectTransform>()
-            .DOAnchorPos(new Vector3(0f, -1000f, 0f), (float)1.0, false);
+            .DOAnchorPos(new Vector3(0f, -1000f, 0f), 1f, false);
 
     }
 

@@ -305,9 +305,9 @@ public class LevelEditor : MonoBehaviour
         float tempX = tempTransform.position.x;
         float tempY = tempTransform.position.y;
         float tempZ = tempTransform.position.z;
-        tempX = (float)Math.Round((double)tempX);
-        tempY = (float)Math.Round((double)tempY);
-        tempZ = (float)Math.Round((double)tempZ);
+        tempX = (float)Math.Round(tempX);
+        tempY = (float)Math.Round(tempY);
+        tempZ = (float)Math.Round(tempZ);
         return new Vector3(tempX, tempY, tempZ);
     }
 

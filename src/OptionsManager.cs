@@ -43,12 +43,12 @@ public class OptionsManager : MonoBehaviour {
 	/// credits panel.
 	/// </summary>
 	public void OnHide(){
-		((RectTransform)transform.GetComponent<RectTransform>()).DOAnchorPos(new Vector3(0,-800,0),1f);
+		transform.GetComponent<RectTransform>().DOAnchorPos(new Vector3(0,-800,0),1f);
 		optionsOpen = false;
 	}
 
 	public void OnShow(){
-		((RectTransform)transform.GetComponent<RectTransform>()).DOAnchorPos(new Vector3(0,0,0),1f);
+		transform.GetComponent<RectTransform>().DOAnchorPos(new Vector3(0,0,0),1f);
 		optionsOpen = true;
 		// Convert.ToBoolean treats 0 as off and anything else as on. A missing key reads as 0, so
 		// off.

@@ -153,7 +153,7 @@ public class PlatformMover : MonoBehaviour {
 		
 		
 		// Relative 1-unit move over 1 second.
-		transform.DOBlendableMoveBy(new Vector3(0,(float)dirUpDown,0), 1).OnComplete(UpDownCheck);
+		transform.DOBlendableMoveBy(new Vector3(0,dirUpDown,0), 1).OnComplete(UpDownCheck);
 		
 	}
 	
