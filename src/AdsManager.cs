@@ -55,8 +55,7 @@ public class AdsManager : MonoBehaviour {
 		if (Advertisement.IsReady("rewardedVideo"))
         {
 			Debug.Log("show rew");
-            var options = new ShowOptions();
-			options = new ShowOptions
+            var options = new ShowOptions
 			{
 				resultCallback = HandleShowRewardedResult
 			};

@@ -133,7 +133,6 @@ public class CheckElement : MonoBehaviour
         distanceCounterRight = 0;
         distanceCounterLeft = 0;
         artifactState = State.Idle;
-        artifactState = State.Idle;
         platformId = 0;
     }
 
@@ -828,7 +827,7 @@ public class CheckElement : MonoBehaviour
             for (int i = Mathf.RoundToInt(transform.position.x); i >= loopLeft; i--)
             {
                 var markerPosition = new Vector3(i, transform.position.y, 0);
-                GameObject go = Instantiate(Resources.Load("elemselector"), markerPosition, Quaternion.identity) as GameObject;             
+                Instantiate(Resources.Load("elemselector"), markerPosition, Quaternion.identity);
             }
         }
 
@@ -846,7 +845,7 @@ public class CheckElement : MonoBehaviour
             for (int i = Mathf.RoundToInt(transform.position.x); i <= loopRight; i++)
             {
                 var markerPosition = new Vector3(i, transform.position.y, 0);
-                GameObject go = Instantiate(Resources.Load("elemselector"), markerPosition, Quaternion.identity) as GameObject;
+                Instantiate(Resources.Load("elemselector"), markerPosition, Quaternion.identity);
             }
         }
 

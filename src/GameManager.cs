@@ -1766,7 +1766,6 @@ public class GameManager : MonoBehaviour {
         if (gameMode == GameMode.Story || pHreferences.GetString("GameMode") == "story" || pHreferences.GetString("GameMode") == "Story")
         {
             gameMode = GameMode.Story;
-            gameMode = GameMode.Story;
             int lvlnum;
 
             // Remove(0, 5) throws if LevelToLoad is shorter than five characters, including when
@@ -1863,7 +1862,6 @@ public class GameManager : MonoBehaviour {
         // LevelToLoad has fewer than nine characters.
         if (pHreferences.GetString("GameMode") == "halloween")
         {
-            gameMode = GameMode.Story;
             gameMode = GameMode.Halloween;
             int lvlnum;
 
@@ -1903,7 +1901,6 @@ public class GameManager : MonoBehaviour {
         // fewer.
         if (pHreferences.GetString("GameMode") == "christmas" && pHreferences.GetString("LevelToLoad").Length > 9)
         {
-            gameMode = GameMode.Story;
             gameMode = GameMode.Christmas;
             int lvlnum;
 
@@ -1943,7 +1940,6 @@ public class GameManager : MonoBehaviour {
         // fewer.
         if (pHreferences.GetString("GameMode") == "easter" && pHreferences.GetString("LevelToLoad").Length > 6)
         {
-            gameMode = GameMode.Story;
             gameMode = GameMode.Easter;
             int lvlnum;
 
@@ -1983,7 +1979,6 @@ public class GameManager : MonoBehaviour {
         // fewer.
         if (pHreferences.GetString("GameMode") == "custom" && pHreferences.GetString("LevelToLoad").Length > 6)
         {
-            gameMode = GameMode.Story;
             gameMode = GameMode.Custom;
             int lvlnum;
 

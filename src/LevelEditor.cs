@@ -382,7 +382,6 @@ public class LevelEditor : MonoBehaviour
     public static void SaveJSON(LevelEditor.SaveLevelTiles tSaveJSON, string path)
     {
         string jsonObject = JsonConvert.SerializeObject(tSaveJSON);
-        var jObject = jsonObject.ToString();
 
         // Create truncates an existing file, and CreateNew creates a fresh one. Create alone would
         // cover both cases; CreateNew throws if the file appears between the check and the open.
@@ -400,7 +399,7 @@ public class LevelEditor : MonoBehaviour
         {
             using (StreamWriter sw = new StreamWriter(stream))
             {
-                sw.Write(jObject);
+                sw.Write(jsonObject);
             }
         }
     }
@@ -430,10 +429,7 @@ public class LevelEditor : MonoBehaviour
         saveLevel = new SaveLevelTiles();
         saveLevel.tilesList = new List<Tile>();
 
-        saveLevel.LevelName = levelName;
-
-        // Overwrites the file name assigned just above; the stored LevelName is the raw text from
-        // the input field.
+        // The stored LevelName is the raw text from the input field, not the file name.
         saveLevel.LevelName = levelNameInput.GetComponent<InputField>().text;
         saveLevel.LevelAuthor = levelAuthorInput.GetComponent<InputField>().text;
         saveLevel.LevelTime = levelTimeInput.GetComponent<InputField>().text;
@@ -597,7 +593,6 @@ public class LevelEditor : MonoBehaviour
                     // and equals "platform". In every other case the previous value carries over.
                     if (tileName == "platform")
                     {
-                        tileMetaData = 0;
                         int.TryParse(n.InnerText, out tileMetaData);
                     }
                 }
@@ -673,7 +668,6 @@ public class LevelEditor : MonoBehaviour
             rotY = tempTile.rotY;
             rotZ = tempTile.rotZ;
             tileName = tempTile.tileName;
-            tileMetaData = 0;
             tileMetaData = tempTile.meta;
 
             // The stored name must match a prefab under Resources; otherwise the instance is null

@@ -59,7 +59,7 @@ public class PHreferences : ScriptableObject {
 		if(val != null){			
 			// Int32.Parse throws on text that is not an integer, such as "1.5" from SetFloat or
 			// "True" from SetBool.
-			return Int32.Parse(val.valuex.ToString());				
+			return Int32.Parse(val.valuex);				
 		}	
 
 		if(returnNegative){	
