@@ -385,17 +385,17 @@ public class LevelEditor : MonoBehaviour
 
         // Create truncates an existing file, and CreateNew creates a fresh one. Create alone would
         // cover both cases; CreateNew throws if the file appears between the check and the open.
-        FileMode temp;
+        FileMode fileMode;
         if (File.Exists(path))
         {
-            temp = FileMode.Create;
+            fileMode = FileMode.Create;
         }
         else
         {
-            temp = FileMode.CreateNew;
+            fileMode = FileMode.CreateNew;
         }
 
-        using (FileStream stream = new FileStream(path, temp))
+        using (FileStream stream = new FileStream(path, fileMode))
         {
             using (StreamWriter sw = new StreamWriter(stream))
             {
@@ -623,25 +623,25 @@ public class LevelEditor : MonoBehaviour
         if (Application.loadedLevelName == "leveleditor")
         {
             //  reset for new level   
-            GameObject[] gos = GameObject.FindGameObjectsWithTag("static");
-            GameObject[] gos1 = GameObject.FindGameObjectsWithTag("dynamic");
-            GameObject[] gos2 = GameObject.FindGameObjectsWithTag("helper");
-            GameObject[] gos3 = GameObject.FindGameObjectsWithTag("gridtile");
-            for (int i = 0; i < gos.Length; i++)
+            GameObject[] staticTiles = GameObject.FindGameObjectsWithTag("static");
+            GameObject[] dynamicTiles = GameObject.FindGameObjectsWithTag("dynamic");
+            GameObject[] helperTiles = GameObject.FindGameObjectsWithTag("helper");
+            GameObject[] gridTiles = GameObject.FindGameObjectsWithTag("gridtile");
+            for (int i = 0; i < staticTiles.Length; i++)
             {
-                Destroy(gos[i]);
+                Destroy(staticTiles[i]);
             }
-            for (int i = 0; i < gos1.Length; i++)
+            for (int i = 0; i < dynamicTiles.Length; i++)
             {
-                Destroy(gos1[i]);
+                Destroy(dynamicTiles[i]);
             }
-            for (int i = 0; i < gos2.Length; i++)
+            for (int i = 0; i < helperTiles.Length; i++)
             {
-                Destroy(gos2[i]);
+                Destroy(helperTiles[i]);
             }
-            for (int i = 0; i < gos3.Length; i++)
+            for (int i = 0; i < gridTiles.Length; i++)
             {
-                Destroy(gos3[i]);
+                Destroy(gridTiles[i]);
             }
             if (GameObject.FindGameObjectWithTag("marker"))
             {
@@ -694,12 +694,12 @@ public class LevelEditor : MonoBehaviour
             }
         }
 
-            GameObject getGO = GameObject.Find("GameManager");
-        if(getGO != null)
+        GameObject gameManager = GameObject.Find("GameManager");
+        if(gameManager != null)
         {
             // Convert.ToInt16 throws on text that is not a number, and on values outside -32768 to
             // 32767.
-            getGO.GetComponent<GameManager>().levelTime = (System.Convert.ToInt16(saveLevel.LevelTime));
+            gameManager.GetComponent<GameManager>().levelTime = System.Convert.ToInt16(saveLevel.LevelTime);
         }
 
         if (Application.loadedLevelName == "leveleditor")
@@ -715,15 +715,15 @@ public class LevelEditor : MonoBehaviour
     /// </summary>
     IEnumerator LevelDownload()
     {
-        WWW hs_get = new WWW("http://levels.example/files/dalehd/listfiles.php");
-        yield return hs_get;
+        WWW listRequest = new WWW("http://levels.example/files/dalehd/listfiles.php");
+        yield return listRequest;
 
-        if (hs_get.error != null)
+        if (listRequest.error != null)
         {
         }
         else
         {
-            levelNamesArray = hs_get.text.Split("\n".ToCharArray());
+            levelNamesArray = listRequest.text.Split("\n".ToCharArray());
         }
     }
 

@@ -35,7 +35,7 @@ public class LevelUpload : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("file", levelName);
         form.AddField("level", File.ReadAllText(LevelEditor.GetPlatformLevelPath() + levelName));
-        WWW hs_post = new WWW("http://levels.example/files/dalehd/upload.php", form);
-        yield return hs_post;
+        WWW uploadRequest = new WWW("http://levels.example/files/dalehd/upload.php", form);
+        yield return uploadRequest;
     }
 }

@@ -231,9 +231,9 @@ Debug.Log("setString I M A "+AllValues.Find(x => x.key == name).valuex);
 	public void LoadPHreferences(){
 		// A missing file comes back as an empty JSON list, which gives an empty list rather than
 		// null. The whole list is replaced.
-		string test = Load("prefs.json");
+		string json = Load("prefs.json");
 		
-		AllValues = JsonConvert.DeserializeObject<List<RecordValue>> (test);	
+		AllValues = JsonConvert.DeserializeObject<List<RecordValue>> (json);	
 	}
 	
 
