@@ -77,8 +77,8 @@ public class Bomb : MonoBehaviour {
 	}
 
 	void ObjToCursor(DragInfo dragInfo) {
-		Vector3 screenPos = Camera.main.ScreenToWorldPoint(new Vector3(dragInfo.pos.x, dragInfo.pos.y, dragZ));
-		gameObject.transform.position = screenPos; 
+		Vector3 worldPos = Camera.main.ScreenToWorldPoint(new Vector3(dragInfo.pos.x, dragInfo.pos.y, dragZ));
+		gameObject.transform.position = worldPos; 
 		RoundPosition();
 	}
 

@@ -37,30 +37,30 @@ public class ChapterSelect : MonoBehaviour
 	// Chapter 1 follows the enabled state of the "button_level1" object, which must exist in the
 	// scene, not a saved value.
 	if (GameObject.Find ("button_level1").GetComponent<LevelSelect> ().levelEnabled && chapterName == "chapter1") {
-				GameObject ChapterObject = GameObject.Find ("chapter1_button/sprite_lock");
+				GameObject chapterLock = GameObject.Find ("chapter1_button/sprite_lock");
 				// Setting the lock sprite's colour to fully transparent hides the lock without
 				// disabling the object.
-				ChapterObject.GetComponent<Image> ().color = new Color(0,0,0,0);
+				chapterLock.GetComponent<Image> ().color = new Color(0,0,0,0);
 				chapterUnlocked = true;
 				
 		}
 		// Chapters 2, 3 and 4 unlock when their first level (26, 51, 76) has status 1, which
 		// suggests 25 levels per chapter.
 		if (pHreferences.GetInt ("level26Status", false) == 1 && chapterName == "chapter2") {
-				GameObject ChapterObject = GameObject.Find ("chapter2_button/sprite_lock");
-				ChapterObject.GetComponent<Image> ().color = new Color(0,0,0,0);
+				GameObject chapterLock = GameObject.Find ("chapter2_button/sprite_lock");
+				chapterLock.GetComponent<Image> ().color = new Color(0,0,0,0);
 				chapterUnlocked = true;
 		}
 
 		if (pHreferences.GetInt ("level51Status", false) == 1 && chapterName == "chapter3") {
-				GameObject ChapterObject = GameObject.Find ("chapter3_button/sprite_lock");
-				ChapterObject.GetComponent<Image> ().color = new Color(0,0,0,0);
+				GameObject chapterLock = GameObject.Find ("chapter3_button/sprite_lock");
+				chapterLock.GetComponent<Image> ().color = new Color(0,0,0,0);
 				chapterUnlocked = true;
 		}
 
 		if (pHreferences.GetInt ("level76Status", false) == 1 && chapterName == "chapter4") {
-				GameObject ChapterObject = GameObject.Find ("chapter4_button/sprite_lock");
-				ChapterObject.GetComponent<Image> ().color = new Color(0,0,0,0);
+				GameObject chapterLock = GameObject.Find ("chapter4_button/sprite_lock");
+				chapterLock.GetComponent<Image> ().color = new Color(0,0,0,0);
 				chapterUnlocked = true;
 		}
 	}

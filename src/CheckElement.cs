@@ -636,9 +636,9 @@ public class CheckElement : MonoBehaviour
         GameObject[] allElements = GameObject.FindGameObjectsWithTag("dynamic");
         List<string> allElementsInScene = new List<string>();
 
-        foreach (GameObject elements in allElements)
+        foreach (GameObject element in allElements)
         {
-            allElementsInScene.Add(elements.name);
+            allElementsInScene.Add(element.name);
         }
 
         return allElementsInScene;

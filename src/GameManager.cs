@@ -613,9 +613,9 @@ public class GameManager : MonoBehaviour {
 
         pausePanel.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(0f, 0f), 1f);
 
-        GameObject levelNumberTextColor = GameObject.Find("PanelPause/level_number");
+        GameObject levelNumberText = GameObject.Find("PanelPause/level_number");
 
-        levelNumberTextColor.GetComponent<Text>().text = levelName;
+        levelNumberText.GetComponent<Text>().text = levelName;
 
         Messenger.Broadcast("timer paused");
     }
@@ -1008,9 +1008,9 @@ public class GameManager : MonoBehaviour {
                 if(GameObject.FindGameObjectsWithTag("achievement").Length == 0)
                 {
 
-                    GameObject m_Achievement = Instantiate(Resources.Load("trophie_child_of_time"), this.transform.position, Quaternion.identity) as GameObject;
-                    m_Achievement.transform.SetParent(GameObject.Find("Canvas").transform);
-                    m_Achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+                    GameObject achievement = Instantiate(Resources.Load("trophie_child_of_time"), this.transform.position, Quaternion.identity) as GameObject;
+                    achievement.transform.SetParent(GameObject.Find("Canvas").transform);
+                    achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
 
                 }
                 // The stored trophy flag makes the popup and sound play only once per save; the
@@ -1107,9 +1107,9 @@ public class GameManager : MonoBehaviour {
                 if(GameObject.FindGameObjectsWithTag("achievement").Length == 0)
                 {
 
-                    GameObject m_Achievement = Instantiate(Resources.Load("trophie_fire_ring"), this.transform.position, Quaternion.identity) as GameObject;
-                    m_Achievement.transform.SetParent(GameObject.Find("Canvas").transform);
-                    m_Achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+                    GameObject achievement = Instantiate(Resources.Load("trophie_fire_ring"), this.transform.position, Quaternion.identity) as GameObject;
+                    achievement.transform.SetParent(GameObject.Find("Canvas").transform);
+                    achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
                 }
 
                 Messenger.Broadcast("sfx trophy");
@@ -1230,9 +1230,9 @@ public class GameManager : MonoBehaviour {
                 if(GameObject.FindGameObjectsWithTag("achievement").Length == 0)
                 {
 
-                    GameObject m_Achievement = Instantiate(Resources.Load("trophie_black_sun"), this.transform.position, Quaternion.identity) as GameObject;
-                    m_Achievement.transform.SetParent(GameObject.Find("Canvas").transform);
-                    m_Achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+                    GameObject achievement = Instantiate(Resources.Load("trophie_black_sun"), this.transform.position, Quaternion.identity) as GameObject;
+                    achievement.transform.SetParent(GameObject.Find("Canvas").transform);
+                    achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
                 }
 
                 pHreferences.SetInt("trophyBlackSun", 1);
@@ -1356,9 +1356,9 @@ public class GameManager : MonoBehaviour {
                 if(GameObject.FindGameObjectsWithTag("achievement").Length == 0)
                 {
 
-                    GameObject m_Achievement = Instantiate(Resources.Load("trophie_cup_of_sorrow"), this.transform.position, Quaternion.identity) as GameObject;
-                    m_Achievement.transform.SetParent(GameObject.Find("Canvas").transform);
-                    m_Achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+                    GameObject achievement = Instantiate(Resources.Load("trophie_cup_of_sorrow"), this.transform.position, Quaternion.identity) as GameObject;
+                    achievement.transform.SetParent(GameObject.Find("Canvas").transform);
+                    achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
                 }
 
                 pHreferences.SetInt("trophyCupOfSorrow", 1);
@@ -1476,9 +1476,9 @@ public class GameManager : MonoBehaviour {
                 if(GameObject.FindGameObjectsWithTag("achievement").Length == 0)
                 {
 
-                    GameObject m_Achievement = Instantiate(Resources.Load("trophie_star_dog"), this.transform.position, Quaternion.identity) as GameObject;
-                    m_Achievement.transform.SetParent(GameObject.Find("Canvas").transform);
-                    m_Achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+                    GameObject achievement = Instantiate(Resources.Load("trophie_star_dog"), this.transform.position, Quaternion.identity) as GameObject;
+                    achievement.transform.SetParent(GameObject.Find("Canvas").transform);
+                    achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
                 }
 
                 pHreferences.SetInt("trophyStarDog", 1);
@@ -1599,9 +1599,9 @@ public class GameManager : MonoBehaviour {
                 if(GameObject.FindGameObjectsWithTag("achievement").Length == 0)
                 {
 
-                    GameObject m_Achievement = Instantiate(Resources.Load("trophie_them_bones"), this.transform.position, Quaternion.identity) as GameObject;
-                    m_Achievement.transform.SetParent(GameObject.Find("Canvas").transform);
-                    m_Achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+                    GameObject achievement = Instantiate(Resources.Load("trophie_them_bones"), this.transform.position, Quaternion.identity) as GameObject;
+                    achievement.transform.SetParent(GameObject.Find("Canvas").transform);
+                    achievement.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
                 }
 
                 pHreferences.SetInt("trophyThemBones", 1);

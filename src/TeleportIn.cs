@@ -8,7 +8,7 @@ using System.Collections;
 public class TeleportIn : MonoBehaviour {
 
 	public ParticleSystem teleportWormhole;
-	public GameObject go;
+	public GameObject teleportOut;
 	public bool canTeleport;
 	
 	
@@ -36,7 +36,7 @@ public class TeleportIn : MonoBehaviour {
 		canTeleport = true;
 		// Found by name, so only one exit per scene is reached; every entrance uses the first
 		// match.
-		go = GameObject.Find("teleportOut");
+		teleportOut = GameObject.Find("teleportOut");
 		
 		teleportWormhole.gameObject.SetActive (false);
 	}
@@ -60,14 +60,14 @@ public class TeleportIn : MonoBehaviour {
 				teleportWormhole.gameObject.SetActive (true);				
 				StartCoroutine(StopParticle());
 				Messenger.Broadcast("sfx teleport");
-				go.SendMessage ("OnElementSpitOut");
+				teleportOut.SendMessage ("OnElementSpitOut");
 				
 				// The half-second delay lets the effects play before the object appears at the
 				// exit.
 				yield return new WaitForSeconds(.5f);
 				
 				canTeleport = true;
-				collider.transform.position = go.transform.position;			
+				collider.transform.position = teleportOut.transform.position;			
 			}
 		}
 	}
@@ -94,12 +94,12 @@ public class TeleportIn : MonoBehaviour {
 				canTeleport = false;
 				teleportWormhole.Play ();
 				Messenger.Broadcast("sfx teleport");
-				go.SendMessage ("OnElementSpitOut");
+				teleportOut.SendMessage ("OnElementSpitOut");
 				
 				yield return new WaitForSeconds(.5f);
 				
 				canTeleport = true;
-				collider.transform.position = go.transform.position;			
+				collider.transform.position = teleportOut.transform.position;			
 			}
 		}
 	}

@@ -69,8 +69,8 @@ public class TeleportOut : MonoBehaviour {
 			if(collider.gameObject.tag == "dynamic"){
 				// Found by name each step, so only the first object named "teleportIn" is blocked
 				// or freed.
-				GameObject go = GameObject.Find("teleportIn");
-				go.SendMessage("OnBlockedEntrance");
+				GameObject teleportIn = GameObject.Find("teleportIn");
+				teleportIn.SendMessage("OnBlockedEntrance");
 			}
 		}
 	} 
@@ -83,8 +83,8 @@ public class TeleportOut : MonoBehaviour {
 		if(!tileLevelEditorMode)
 		{
 			if(collider.gameObject.tag == "dynamic"){
-				GameObject go = GameObject.Find("teleportIn");
-				go.SendMessage("OnFreeEntrance");
+				GameObject teleportIn = GameObject.Find("teleportIn");
+				teleportIn.SendMessage("OnFreeEntrance");
 			}
 		}
 	} 
