@@ -146,7 +146,7 @@ public class HUDTimer : MonoBehaviour {
 
                 // The wait uses the clip length only; the animation plays on its own and nothing
                 // here starts or checks it.
-                yield return new WaitForSeconds(tutorial1.gameObject.GetComponentInChildren<Animation>().GetComponent<Animation>()["tutorial_lvl1"].length);
+                yield return new WaitForSeconds(tutorial1.GetComponentInChildren<Animation>()["tutorial_lvl1"].length);
                 Destroy(tutorial1);
                 timerStarted = true;
 
@@ -177,7 +177,7 @@ public class HUDTimer : MonoBehaviour {
 
                 GameObject tutorial2 = Instantiate(Resources.Load("tutorial_lvl2"), GameObject.Find("ttpos").transform.position, GameObject.Find("ttpos").transform.rotation) as GameObject;
 
-                yield return new WaitForSeconds(tutorial2.gameObject.GetComponentInChildren<Animation>().GetComponent<Animation>()["tutorial_lvl2"].length);
+                yield return new WaitForSeconds(tutorial2.GetComponentInChildren<Animation>()["tutorial_lvl2"].length);
                 Destroy(tutorial2);
                 timerStarted = true;
 
@@ -204,7 +204,7 @@ public class HUDTimer : MonoBehaviour {
 
                 GameObject tutorial3 = Instantiate(Resources.Load("tutorial_lvl4"), GameObject.Find("ttpos").transform.position, GameObject.Find("ttpos").transform.rotation) as GameObject;
 
-                yield return new WaitForSeconds(tutorial3.gameObject.GetComponentInChildren<Animation>().GetComponent<Animation>()["tutorial_lvl4"].length);
+                yield return new WaitForSeconds(tutorial3.GetComponentInChildren<Animation>()["tutorial_lvl4"].length);
                 Destroy(tutorial3);
                 timerStarted = true;
 
@@ -231,7 +231,7 @@ public class HUDTimer : MonoBehaviour {
 
                 GameObject tutorial4 = Instantiate(Resources.Load("tutorial_lvl14"), GameObject.Find("ttpos").transform.position, GameObject.Find("ttpos").transform.rotation) as GameObject;
 
-                yield return new WaitForSeconds(tutorial4.gameObject.GetComponentInChildren<Animation>().GetComponent<Animation>()["tutorial_lvl14"].length);
+                yield return new WaitForSeconds(tutorial4.GetComponentInChildren<Animation>()["tutorial_lvl14"].length);
                 Destroy(tutorial4);
                 timerStarted = true;
 
@@ -258,7 +258,7 @@ public class HUDTimer : MonoBehaviour {
 
                 GameObject tutorial5 = Instantiate(Resources.Load("tutorial_lvl16"), GameObject.Find("ttpos").transform.position, GameObject.Find("ttpos").transform.rotation) as GameObject;
 
-                yield return new WaitForSeconds(tutorial5.gameObject.GetComponentInChildren<Animation>().GetComponent<Animation>()["tutorial_lvl16"].length);
+                yield return new WaitForSeconds(tutorial5.GetComponentInChildren<Animation>()["tutorial_lvl16"].length);
                 Destroy(tutorial5);
                 timerStarted = true;
 
@@ -285,7 +285,7 @@ public class HUDTimer : MonoBehaviour {
 
                 GameObject tutorial6 = Instantiate(Resources.Load("tutorial_lvl22"), GameObject.Find("ttpos").transform.position, GameObject.Find("ttpos").transform.rotation) as GameObject;
 
-                yield return new WaitForSeconds(tutorial6.gameObject.GetComponentInChildren<Animation>().GetComponent<Animation>()["tutorial_lvl22"].length);
+                yield return new WaitForSeconds(tutorial6.GetComponentInChildren<Animation>()["tutorial_lvl22"].length);
                 Destroy(tutorial6);
                 timerStarted = true;
 
@@ -312,7 +312,7 @@ public class HUDTimer : MonoBehaviour {
 
                 GameObject tutorial7 = Instantiate(Resources.Load("tutorial_lvl27"), GameObject.Find("ttpos").transform.position, GameObject.Find("ttpos").transform.rotation) as GameObject;
 
-                yield return new WaitForSeconds(tutorial7.gameObject.GetComponentInChildren<Animation>().GetComponent<Animation>()["tutorial_lvl27"].length);
+                yield return new WaitForSeconds(tutorial7.GetComponentInChildren<Animation>()["tutorial_lvl27"].length);
                 Destroy(tutorial7);
                 timerStarted = true;
 
@@ -339,7 +339,7 @@ public class HUDTimer : MonoBehaviour {
 
                 GameObject tutorial8 = Instantiate(Resources.Load("tutorial_lvl56"), GameObject.Find("ttpos").transform.position, GameObject.Find("ttpos").transform.rotation) as GameObject;
 
-                yield return new WaitForSeconds(tutorial8.gameObject.GetComponentInChildren<Animation>().GetComponent<Animation>()["tutorial_lvl56"].length);
+                yield return new WaitForSeconds(tutorial8.GetComponentInChildren<Animation>()["tutorial_lvl56"].length);
                 Destroy(tutorial8);
                 timerStarted = true;
 
@@ -366,7 +366,7 @@ public class HUDTimer : MonoBehaviour {
 
                 GameObject tutorial9 = Instantiate(Resources.Load("tutorial_lvl62"), GameObject.Find("ttpos").transform.position, GameObject.Find("ttpos").transform.rotation) as GameObject;
 
-                yield return new WaitForSeconds(tutorial9.gameObject.GetComponentInChildren<Animation>().GetComponent<Animation>()["tutorial_lvl62"].length);
+                yield return new WaitForSeconds(tutorial9.GetComponentInChildren<Animation>()["tutorial_lvl62"].length);
                 Destroy(tutorial9);
                 timerStarted = true;
 

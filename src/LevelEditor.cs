@@ -453,22 +453,22 @@ public class LevelEditor : MonoBehaviour
         foreach (GameObject tempGO in levelStaticTiles)
         {
 
-            saveLevel.tilesList.Add(new Tile { tileName = tempGO.gameObject.name, meta = tileMetaData, posX = tempGO.transform.position.x, posY = tempGO.transform.position.y, posZ = tempGO.transform.position.z, rotX = tempGO.transform.eulerAngles.x, rotY = tempGO.transform.eulerAngles.y, rotZ = tempGO.transform.eulerAngles.z });
+            saveLevel.tilesList.Add(new Tile { tileName = tempGO.name, meta = tileMetaData, posX = tempGO.transform.position.x, posY = tempGO.transform.position.y, posZ = tempGO.transform.position.z, rotX = tempGO.transform.eulerAngles.x, rotY = tempGO.transform.eulerAngles.y, rotZ = tempGO.transform.eulerAngles.z });
         }
         foreach (GameObject tempGO in levelDynamicTiles)
         {
-            saveLevel.tilesList.Add(new Tile { tileName = tempGO.gameObject.name, meta = tileMetaData, posX = tempGO.transform.position.x, posY = tempGO.transform.position.y, posZ = tempGO.transform.position.z, rotX = tempGO.transform.eulerAngles.x, rotY = tempGO.transform.eulerAngles.y, rotZ = tempGO.transform.eulerAngles.z });
+            saveLevel.tilesList.Add(new Tile { tileName = tempGO.name, meta = tileMetaData, posX = tempGO.transform.position.x, posY = tempGO.transform.position.y, posZ = tempGO.transform.position.z, rotX = tempGO.transform.eulerAngles.x, rotY = tempGO.transform.eulerAngles.y, rotZ = tempGO.transform.eulerAngles.z });
         }
         // The reset on each pass stops a platform id from carrying over to the next helper object.
         foreach (GameObject tempGO in levelHelperTiles)
         {
             tileMetaData = 0;
-            if (tempGO.gameObject.name == "platform")
+            if (tempGO.name == "platform")
             {
                 // Throws if an object named "platform" has no PlatformMover component.
                 tileMetaData = tempGO.GetComponent<PlatformMover>().platformId;
             }
-            saveLevel.tilesList.Add(new Tile { tileName = tempGO.gameObject.name, meta = tileMetaData, posX = tempGO.transform.position.x, posY = tempGO.transform.position.y, posZ = tempGO.transform.position.z, rotX = tempGO.transform.eulerAngles.x, rotY = tempGO.transform.eulerAngles.y, rotZ = tempGO.transform.eulerAngles.z });
+            saveLevel.tilesList.Add(new Tile { tileName = tempGO.name, meta = tileMetaData, posX = tempGO.transform.position.x, posY = tempGO.transform.position.y, posZ = tempGO.transform.position.z, rotX = tempGO.transform.eulerAngles.x, rotY = tempGO.transform.eulerAngles.y, rotZ = tempGO.transform.eulerAngles.z });
         }
 
         // Written before the scene switch below, so the "level" scene can read the file it is told
@@ -677,7 +677,7 @@ public class LevelEditor : MonoBehaviour
             // Sets the name without the "(Clone)" suffix, so the name checks below and SaveLevel
             // see the prefab name.
             levelTile.name = tileName;
-            if (levelTile.gameObject.name == "platform")
+            if (levelTile.name == "platform")
             {
                 levelTile.GetComponent<PlatformMover>().platformId = tileMetaData;
             }
@@ -685,7 +685,7 @@ public class LevelEditor : MonoBehaviour
             {
                 // These objects get a unit BoxCollider only inside the editor, the same as the
                 // OnCreate handlers give them, so they can be clicked there.
-                if ((levelTile.gameObject.name == "teleportIn") || (levelTile.gameObject.name == "teleportOut") || (levelTile.gameObject.name == "buttonHolder") || (levelTile.gameObject.name == "magnet") || (levelTile.gameObject.name == "spikesHolder") || (levelTile.gameObject.name == "fragileHolder") )
+                if ((levelTile.name == "teleportIn") || (levelTile.name == "teleportOut") || (levelTile.name == "buttonHolder") || (levelTile.name == "magnet") || (levelTile.name == "spikesHolder") || (levelTile.name == "fragileHolder") )
                 {
                     BoxCollider newComp = levelTile.AddComponent<BoxCollider>();
                     newComp.center = new Vector3(0.0f,0.0f,0.0f);

@@ -187,8 +187,8 @@ public class PlatformMover : MonoBehaviour {
 		// position read by Instantiate is still valid. DOKill(false) skips OnComplete, which ends
 		// the movement loop.
 		if(transform.childCount>1){
-			Destroy(element.gameObject);			
-			Instantiate(explosion, element.gameObject.transform.position, element.gameObject.transform.rotation);
+			Destroy(element);			
+			Instantiate(explosion, element.transform.position, element.transform.rotation);
 			transform.DOKill(false);
 			
 			//SFX
