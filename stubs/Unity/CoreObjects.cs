@@ -81,7 +81,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return transformComponent; } }
-		public GameObject gameObject { get { return this; } }
 		public string tag { get { return tagName; } set { tagName = value; } }
 		public bool activeSelf { get { return activeFlag; } }
 		public bool activeInHierarchy {
@@ -196,7 +195,6 @@ namespace UnityEngine
 		public bool CompareTag(string t) { return owner.CompareTag(t); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
